@@ -83,10 +83,7 @@ namespace Melromex
             var url = Melromex.getUrlAssociateds();
             var authorization = "Bearer " + MelromexRequestToken.RequestToken();
 
-            // The header's scheme is the literal "Authorization" and its parameter already begins
-            // with "Bearer ", so the sent header reads "Authorization: Authorization Bearer
-            // <token>".
-            AuthenticationHeaderValue authenticationHeaderValue = new AuthenticationHeaderValue("Authorization", authorization);
+            AuthenticationHeaderValue authenticationHeaderValue = AuthenticationHeaderValue.Parse(authorization);
             http.DefaultRequestHeaders.Authorization = authenticationHeaderValue;
 
             var content = new StringContent(JsonConvert.SerializeObject(associated), Encoding.UTF8, "application/json");
@@ -99,7 +96,7 @@ namespace Melromex
             if (!response.Result.IsSuccessStatusCode)
             {
                 authorization = "Bearer " + MelromexRequestToken.RequestToken(true);
-                authenticationHeaderValue = new AuthenticationHeaderValue("Authorization", authorization);
+                authenticationHeaderValue = AuthenticationHeaderValue.Parse(authorization);
                 http.DefaultRequestHeaders.Authorization = authenticationHeaderValue;
 
                 response = http.PostAsync(url, content);
@@ -124,7 +121,7 @@ namespace Melromex
             var url = Melromex.getUrlAssociateds();
             var authorization = "Bearer " + MelromexRequestToken.RequestToken();
 
-            AuthenticationHeaderValue authenticationHeaderValue = new AuthenticationHeaderValue("Authorization", authorization);
+            AuthenticationHeaderValue authenticationHeaderValue = AuthenticationHeaderValue.Parse(authorization);
             http.DefaultRequestHeaders.Authorization = authenticationHeaderValue;
 
             var content = new StringContent(JsonConvert.SerializeObject(associated), Encoding.UTF8, "application/json");
@@ -135,7 +132,7 @@ namespace Melromex
             if (!response.Result.IsSuccessStatusCode)
             {
                 authorization = "Bearer " + MelromexRequestToken.RequestToken(true);
-                authenticationHeaderValue = new AuthenticationHeaderValue("Authorization", authorization);
+                authenticationHeaderValue = AuthenticationHeaderValue.Parse(authorization);
                 http.DefaultRequestHeaders.Authorization = authenticationHeaderValue;
 
                 response = http.PutAsync(url, content);
@@ -158,7 +155,7 @@ namespace Melromex
             var url = Melromex.getUrlAssociateds() + "/" + cpf;
             var authorization = "Bearer " + MelromexRequestToken.RequestToken();
 
-            AuthenticationHeaderValue authenticationHeaderValue = new AuthenticationHeaderValue("Authorization", authorization);
+            AuthenticationHeaderValue authenticationHeaderValue = AuthenticationHeaderValue.Parse(authorization);
             http.DefaultRequestHeaders.Authorization = authenticationHeaderValue;
 
             // Delete sends no body; the member is identified only by the taxpayer number in the
@@ -168,7 +165,7 @@ namespace Melromex
             if (!response.Result.IsSuccessStatusCode)
             {
                 authorization = "Bearer " + MelromexRequestToken.RequestToken(true);
-                authenticationHeaderValue = new AuthenticationHeaderValue("Authorization", authorization);
+                authenticationHeaderValue = AuthenticationHeaderValue.Parse(authorization);
                 http.DefaultRequestHeaders.Authorization = authenticationHeaderValue;
 
                 response = http.DeleteAsync(url);
