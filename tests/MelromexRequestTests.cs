@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Net;
-using Melromex;
 using Microsoft.AspNetCore.Builder;
 using Xunit;
 
@@ -26,13 +25,15 @@ namespace Melromex.Tests
                 {""id"": 1, ""year"": 2025, ""value_melromex"": 120.5, ""status"": ""paid"", ""paid_at"": ""2025-02-10T00:00:00"",
                  ""paid_value"": {""value_melromex"": [120.5], ""value_federated"": [0], ""total"": [120.5]}},
                 {""id"": 2, ""year"": 2026, ""value_melromex"": 130, ""status"": ""open"", ""paid_at"": null}]}");
-            Restart(ConfigurationManager.AppSettings["MelromexApiKey"]);
+            Restart();
         }
 
-        public void Restart(string apiKey)
+        /// <summary>Starts the stand-in anew, forgetting its tokens and members; by default with the configured key.</summary>
+        public void Restart(string apiKey = null)
         {
             Stub?.StopAsync().Wait();
-            Stub = MelromexStub.Program.Start(ConfigurationManager.AppSettings["MelromexApiUrl"], apiKey, Invoices);
+            Stub = MelromexStub.Program.Start(ConfigurationManager.AppSettings["MelromexApiUrl"],
+                apiKey ?? ConfigurationManager.AppSettings["MelromexApiKey"], Invoices);
         }
 
         public void Dispose()
@@ -117,7 +118,7 @@ namespace Melromex.Tests
         public void StaleTokenIsRenewedAndTheCallRetried()
         {
             MelromexRequest.AssociatedInvoice("11122233344");
-            fixture.Restart(ConfigurationManager.AppSettings["MelromexApiKey"]);
+            fixture.Restart();
 
             Assert.Equal("true", MelromexRequest.AssociatedCreate(Member("10000000004")).success);
         }
@@ -132,7 +133,7 @@ namespace Melromex.Tests
             }
             finally
             {
-                fixture.Restart(ConfigurationManager.AppSettings["MelromexApiKey"]);
+                fixture.Restart();
             }
         }
 
