@@ -129,7 +129,8 @@ namespace Melromex.Tests
             fixture.Restart("another-key");
             try
             {
-                Assert.Throws<WebException>(() => MelromexRequest.Associated("10000000001"));
+                var refused = Assert.Throws<WebException>(() => MelromexRequest.Associated("10000000001"));
+                Assert.Equal(HttpStatusCode.Unauthorized, ((HttpWebResponse)refused.Response).StatusCode);
             }
             finally
             {
