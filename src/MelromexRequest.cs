@@ -76,7 +76,7 @@ namespace Melromex
         /// <returns></returns>
         public static MelromexMessage AssociatedCreate(Associated associated)
         {
-            var http = new HttpClient();
+            using var http = new HttpClient();
 
             var Melromex = new Melromex();
 
@@ -114,7 +114,7 @@ namespace Melromex
         /// <returns></returns>
         public static MelromexMessage AssociatedEdit(Associated associated)
         {
-            var http = new HttpClient();
+            using var http = new HttpClient();
 
             var Melromex = new Melromex();
 
@@ -148,7 +148,7 @@ namespace Melromex
         /// <returns></returns>
         public static MelromexMessage AssociatedDelete(string cpf)
         {
-            var http = new HttpClient();
+            using var http = new HttpClient();
 
             var Melromex = new Melromex();
 
