@@ -1,6 +1,5 @@
 using System;
 using System.Net;
-using System.Net.Http;
 using System.Text;
 using Newtonsoft.Json;
 
@@ -18,7 +17,6 @@ namespace Melromex
             // The key is spliced into the JSON text without escaping, so a key containing a quote
             // or backslash would produce invalid JSON.
             var apiRequest = "{\"api_key\": \"" + Melromex.ApiKey + "\"}";
-            var content = new StringContent(apiRequest, Encoding.UTF8, "application/json");
             var response = new MelromexAuthorization();
 
             using (var req = new WebClient())
