@@ -10,9 +10,7 @@ namespace Melromex
 
         public static string RequestToken(bool renewToken = false)
         {
-            // The non-short-circuit | evaluates both operands, which is harmless here because both
-            // are plain values.
-            if (Token == null | renewToken)
+            if (Token == null || renewToken)
             {
                 var Authorization = new MelromexOAuth2();
                 Token = Authorization.Request();
